@@ -1,0 +1,29 @@
+// Stands in for Android's Android.Views.Window and WindowManagerFlags on the desktop: the
+// activity's window only records the flags added to it.
+using System;
+
+namespace Android.Views
+{
+    [Flags]
+    public enum WindowManagerFlags
+    {
+        None = 0,
+        KeepScreenOn = 0x80,
+        Fullscreen = 0x400,
+    }
+
+    public class Window
+    {
+        public WindowManagerFlags Flags { get; private set; }
+
+        public void AddFlags(WindowManagerFlags flags)
+        {
+            Flags |= flags;
+        }
+
+        public void ClearFlags(WindowManagerFlags flags)
+        {
+            Flags &= ~flags;
+        }
+    }
+}
