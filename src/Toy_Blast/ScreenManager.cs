@@ -63,10 +63,18 @@ namespace Penguin_Rescue
                 screen.LoadContent();
                 screen.Initialize();
             }
-            Version own = GetType().Assembly.GetName().Version;
-            isNewVersionAvailable = new Version(Store.LatestVersion(_activiy.ApplicationContext.PackageName, own.ToString())) > own;
+            CheckNewVersion();
             AudioManager.UpdateMusic();
             setCurrentScreen(MainPage.Instance);
+        }
+
+        /// <summary>
+        /// Asks the store for the newest version of the app.
+        /// </summary>
+        public void CheckNewVersion()
+        {
+            Version own = GetType().Assembly.GetName().Version;
+            isNewVersionAvailable = new Version(Store.LatestVersion(_activiy.ApplicationContext.PackageName, own.ToString())) > own;
         }
 
         public void setCurrentScreen(GameScreen screen, bool isPopUp = false)

@@ -133,14 +133,18 @@ namespace TweenEngine
             if (!_running.Contains(tween)) _running.Add(tween);
         }
 
-        // Called once per frame with the elapsed seconds.
+        // Called once per frame with the elapsed seconds. A tween that finished is reported to its
+        // callback on the next update, once the game has seen the end values it set.
         public void update(float seconds)
         {
             foreach (BaseTween t in _running.ToArray())
             {
                 if (!_running.Contains(t)) continue;   // killed by an earlier callback
-                t.advance(seconds);
-                if (!t.finished) continue;
+                if (!t.finished)
+                {
+                    t.advance(seconds);
+                    continue;
+                }
                 _running.Remove(t);
                 t.callback?.onEvent(TweenCallback.COMPLETE, t);
             }
