@@ -665,7 +665,7 @@ namespace Toy_Blast
                 DrawBorder(p.X, p.Y);
                 DrawCorner(p.X, p.Y);
             }
-            foreach (Point p in Cells((i, j) => !noMoreMatchText || _shuffle_from[i, j] == null))
+            foreach (Point p in Cells((i, j) => _matrix[i, j] != "None" && (!noMoreMatchText || _shuffle_from[i, j] == null)))
             {
                 DrawGems(p.X, p.Y);
             }

@@ -118,6 +118,13 @@ namespace Toy_Blast.Tests
         /// </summary>
         public static GamePlay Play(int moves, string[] board, params object[] targets)
         {
+            GamePlay play = Open(moves, board, targets);
+            Until(() => !play.is_goal_alert && play.canGoFurther);
+            return play;
+        }
+
+        public static GamePlay Open(int moves, string[] board, params object[] targets)
+        {
             PList data = new PList { ["moves"] = moves, ["timer_moves"] = 3, ["board"] = new List<object>(board) };
             List<object> goals = new List<object>();
             for (int k = 0; k < targets.Length; k += 2)
@@ -135,7 +142,6 @@ namespace Toy_Blast.Tests
                 GamePlay.levelNumber = 1;
                 game.setCurrentScreen(play);
             });
-            Until(() => !play.is_goal_alert && play.canGoFurther);
             return play;
         }
 
