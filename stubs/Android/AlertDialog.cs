@@ -8,9 +8,6 @@ namespace Android.App
 {
     public class AlertDialog
     {
-        public const int ButtonPositive = -1;
-        public const int ButtonNegative = -2;
-
         static readonly object consoleLock = new object();
         readonly Builder builder;
 
@@ -19,20 +16,16 @@ namespace Android.App
             this.builder = builder;
         }
 
-        /// <summary>
-        /// Prints the title, message and buttons, then reads lines until one names a button
-        /// (trimmed, case-insensitive) and calls that button's handler. Returns at end of input.
-        /// </summary>
         public void Show()
         {
-            var buttons = new List<(string Text, EventHandler<DialogClickEventArgs> Handler, int Which)>();
+            var buttons = new List<(string Text, EventHandler<DialogClickEventArgs> Handler)>();
             if (builder.positiveText != null)
             {
-                buttons.Add((builder.positiveText, builder.positiveHandler, ButtonPositive));
+                buttons.Add((builder.positiveText, builder.positiveHandler));
             }
             if (builder.negativeText != null)
             {
-                buttons.Add((builder.negativeText, builder.negativeHandler, ButtonNegative));
+                buttons.Add((builder.negativeText, builder.negativeHandler));
             }
             lock (consoleLock)
             {
@@ -47,7 +40,7 @@ namespace Android.App
                 {
                     if (string.Equals(line.Trim(), button.Text, StringComparison.OrdinalIgnoreCase))
                     {
-                        button.Handler?.Invoke(this, new DialogClickEventArgs(button.Which));
+                        button.Handler?.Invoke(this, new DialogClickEventArgs());
                         return;
                     }
                 }
@@ -61,11 +54,7 @@ namespace Android.App
 
             public Builder(Context context)
             {
-                Context = context;
             }
-
-            public Context Context { get; }
-            public bool Cancelable { get; private set; } = true;
 
             public Builder SetTitle(string title)
             {
@@ -95,7 +84,6 @@ namespace Android.App
 
             public Builder SetCancelable(bool cancelable)
             {
-                Cancelable = cancelable;
                 return this;
             }
 

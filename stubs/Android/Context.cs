@@ -9,11 +9,9 @@ namespace Android.Content
         Context applicationContext;
         PackageManager packageManager;
 
-        /// <summary>The package name from the app's manifest.</summary>
-        public virtual string PackageName { get; set; } = "com.puzzle.blast";
+        public virtual string PackageName { get; } = "com.puzzle.blast";
 
-        /// <summary>The one context of the whole app; it shares this context's package.</summary>
-        public virtual Context ApplicationContext
+        public Context ApplicationContext
         {
             get
             {
@@ -25,7 +23,7 @@ namespace Android.Content
             }
         }
 
-        public virtual PackageManager PackageManager
+        public PackageManager PackageManager
         {
             get
             {
@@ -49,11 +47,7 @@ namespace Android.Content
             public override string PackageName
             {
                 get => owner.PackageName;
-                set => owner.PackageName = value;
             }
-
-            public override Context ApplicationContext => this;
-            public override PackageManager PackageManager => owner.PackageManager;
         }
     }
 }

@@ -7,18 +7,10 @@ namespace Android.Content.PM
 {
     public class ResolveInfo
     {
-        public ResolveInfo(string scheme)
-        {
-            Scheme = scheme;
-        }
-
-        /// <summary>The URI scheme the matching handler opens.</summary>
-        public string Scheme { get; }
     }
 
     public class PackageManager
     {
-        /// <summary>URI schemes (e.g. "market") that some installed activity opens; empty at start.</summary>
         public List<string> InstalledSchemes { get; } = new List<string>();
 
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, int flags)
@@ -29,7 +21,7 @@ namespace Android.Content.PM
             {
                 if (string.Equals(installed, scheme, StringComparison.OrdinalIgnoreCase))
                 {
-                    found.Add(new ResolveInfo(installed));
+                    found.Add(new ResolveInfo());
                 }
             }
             return found;

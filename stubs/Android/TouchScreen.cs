@@ -35,7 +35,6 @@ namespace Android.Views
         {
         }
 
-        /// <summary>Adds the stand-in to the current game (once); returns that game, or null.</summary>
         public static Game Attach()
         {
             var game = (Game)gameInstance.GetValue(null);
@@ -54,16 +53,8 @@ namespace Android.Views
             return game;
         }
 
-        /// <summary>
-        /// One finger event at a position in window pixels, as Android's view would report it
-        /// (the same as the game's pixels while the window is 480x800).
-        /// </summary>
         public static void Feed(TouchLocationState state, Vector2 position)
         {
-            if (addEvent == null)
-            {
-                throw new MissingMethodException("TouchPanel", "AddEvent(int, TouchLocationState, Vector2)");
-            }
             addEvent.Invoke(null, BindingFlags.DoNotWrapExceptions, null,
                 new object[] { FingerId, state, position }, null);
         }

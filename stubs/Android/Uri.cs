@@ -15,7 +15,6 @@ namespace Android.Net
             return new Uri(uriString);
         }
 
-        /// <summary>The part before the first ':', or null when there is none.</summary>
         public string Scheme
         {
             get

@@ -7,8 +7,6 @@ namespace Android.Views
     [Flags]
     public enum WindowManagerFlags
     {
-        None = 0,
-        KeepScreenOn = 0x80,
         Fullscreen = 0x400,
     }
 
@@ -19,11 +17,6 @@ namespace Android.Views
         public void AddFlags(WindowManagerFlags flags)
         {
             Flags |= flags;
-        }
-
-        public void ClearFlags(WindowManagerFlags flags)
-        {
-            Flags &= ~flags;
         }
     }
 }

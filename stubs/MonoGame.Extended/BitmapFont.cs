@@ -9,10 +9,8 @@ using Cyotek.Drawing.BitmapFont;
 
 namespace MonoGame.Extended.BitmapFonts
 {
-    /// <summary>One glyph of a bitmap font: where it sits on its page and how it is placed.</summary>
     public sealed class BitmapFontGlyph
     {
-        public char Character;
         public Texture2D Texture;
         public Rectangle Source;
         public int XOffset;
@@ -20,34 +18,22 @@ namespace MonoGame.Extended.BitmapFonts
         public int XAdvance;
     }
 
-    /// <summary>An AngelCode BMFont (text, XML or binary .fnt) with its page textures.</summary>
     public class BitmapFont
     {
         private readonly Dictionary<char, BitmapFontGlyph> _glyphs;
         private readonly Dictionary<(char, char), int> _kernings;
 
-        public string Name { get; }
         public int LineHeight { get; }
-        public int BaseHeight { get; }
-        public IReadOnlyList<Texture2D> Pages { get; }
 
-        private BitmapFont(string name, int lineHeight, int baseHeight, IReadOnlyList<Texture2D> pages,
-            Dictionary<char, BitmapFontGlyph> glyphs, Dictionary<(char, char), int> kernings)
+        private BitmapFont(int lineHeight, Dictionary<char, BitmapFontGlyph> glyphs, Dictionary<(char, char), int> kernings)
         {
-            Name = name;
             LineHeight = lineHeight;
-            BaseHeight = baseHeight;
-            Pages = pages;
             _glyphs = glyphs;
             _kernings = kernings;
         }
 
-        /// <summary>Loads a .fnt file; its page images are read from the .fnt's folder.</summary>
         public static BitmapFont FromFile(GraphicsDevice graphicsDevice, string path)
         {
-            if (graphicsDevice == null) throw new ArgumentNullException(nameof(graphicsDevice));
-            if (path == null) throw new ArgumentNullException(nameof(path));
-
             var font = BitmapFontLoader.LoadFontFromFile(path);
             string folder = Path.GetDirectoryName(Path.GetFullPath(path)) ?? ".";
 
@@ -64,7 +50,6 @@ namespace MonoGame.Extended.BitmapFonts
                 var c = pair.Value;
                 glyphs[pair.Key] = new BitmapFontGlyph
                 {
-                    Character = pair.Key,
                     Texture = pages[c.TexturePage],
                     Source = new Rectangle(c.X, c.Y, c.Width, c.Height),
                     XOffset = c.XOffset,
@@ -78,8 +63,7 @@ namespace MonoGame.Extended.BitmapFonts
                 foreach (var k in font.Kernings.Keys)
                     kernings[(k.FirstCharacter, k.SecondCharacter)] = k.Amount;
 
-            return new BitmapFont(font.FamilyName ?? Path.GetFileNameWithoutExtension(path),
-                font.LineHeight, font.BaseHeight, pages, glyphs, kernings);
+            return new BitmapFont(font.LineHeight, glyphs, kernings);
         }
 
         public BitmapFontGlyph GetGlyph(char character)
@@ -88,12 +72,10 @@ namespace MonoGame.Extended.BitmapFonts
         public int GetKerning(char previous, char current)
             => _kernings.TryGetValue((previous, current), out int amount) ? amount : 0;
 
-        /// <summary>Width: the widest line's advance; Height: LineHeight per line.</summary>
         public Size2 MeasureString(string text)
         {
-            if (string.IsNullOrEmpty(text)) return new Size2(0, 0);
+            if (string.IsNullOrEmpty(text)) return new Size2(0);
             float widest = 0, width = 0;
-            int lines = 1;
             char previous = '\0';
             foreach (char ch in text)
             {
@@ -102,7 +84,6 @@ namespace MonoGame.Extended.BitmapFonts
                 {
                     widest = Math.Max(widest, width);
                     width = 0;
-                    lines++;
                     previous = '\0';
                     continue;
                 }
@@ -113,10 +94,9 @@ namespace MonoGame.Extended.BitmapFonts
                 previous = ch;
             }
             widest = Math.Max(widest, width);
-            return new Size2(widest, lines * LineHeight);
+            return new Size2(widest);
         }
 
-        /// <summary>Calls draw(glyph, offset) for every glyph, offset in unscaled font pixels.</summary>
         internal void Layout(string text, Action<BitmapFontGlyph, Vector2> draw)
         {
             if (string.IsNullOrEmpty(text)) return;
@@ -151,13 +131,10 @@ namespace MonoGame.Extended.BitmapFonts
             DrawString(spriteBatch, font, text, position, color, 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
         }
 
-        /// <summary>Draws text; origin is in unscaled font pixels, like SpriteBatch.DrawString.</summary>
         public static void DrawString(this SpriteBatch spriteBatch, BitmapFont font, string text,
             Vector2 position, Color color, float rotation, Vector2 origin, float scale,
             SpriteEffects effect, float layerDepth)
         {
-            if (spriteBatch == null) throw new ArgumentNullException(nameof(spriteBatch));
-            if (font == null) throw new ArgumentNullException(nameof(font));
             float cos = (float)Math.Cos(rotation), sin = (float)Math.Sin(rotation);
             font.Layout(text, (glyph, offset) =>
             {

@@ -15,7 +15,6 @@ namespace Services
             loaded = true;
         }
 
-        /// <summary>Plays the loaded video and calls onReward; then there is none until the next Load.</summary>
         public static void Show(Action onReward)
         {
             loaded = false;

@@ -53,7 +53,6 @@ namespace TweenEngine
 
         public Timeline end()
         {
-            if (_current == this) throw new InvalidOperationException("end() without beginSequence()/beginParallel()");
             _current = _current._parent;
             return this;
         }
@@ -67,7 +66,6 @@ namespace TweenEngine
 
         public Timeline start(TweenManager manager)
         {
-            if (_current != this) throw new InvalidOperationException("a group was not closed with end()");
             manager.add(this);
             return this;
         }
@@ -154,7 +152,6 @@ namespace TweenEngine
         // with only killed tweens is dropped without its callback.
         public void killTarget(object obj)
         {
-            if (obj == null) return;
             for (int i = _running.Count - 1; i >= 0; i--)
             {
                 _scratch.Clear();

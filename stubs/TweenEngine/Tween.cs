@@ -12,7 +12,7 @@ namespace TweenEngine
         void setValues(T target, int tweenType, float[] newValues);
     }
 
-    // Called once when a started timeline (or tween) completes; never for a killed one.
+    // Called once when a started timeline completes; never for a killed one.
     public interface TweenCallback
     {
         public const int COMPLETE = 8;
@@ -76,7 +76,6 @@ namespace TweenEngine
                     return;
                 }
             }
-            throw new ArgumentException("accessor does not implement TweenAccessor<" + type.Name + ">");
         }
 
         private static IAccessor findAccessor(Type type)
@@ -101,7 +100,6 @@ namespace TweenEngine
 
         private Tween(object target, int tweenType, float duration)
         {
-            if (target == null) throw new ArgumentNullException(nameof(target));
             targetObject = target;
             _type = tweenType;
             _duration = duration;
@@ -131,18 +129,6 @@ namespace TweenEngine
         public Tween ease(TweenEquation equation)
         {
             _ease = equation;
-            return this;
-        }
-
-        public Tween start(TweenManager manager)
-        {
-            manager.add(this);
-            return this;
-        }
-
-        public Tween setCallback(TweenCallback cb)
-        {
-            callback = cb;
             return this;
         }
 
