@@ -188,6 +188,7 @@ namespace Toy_Blast
             float seconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
             _butter_fly.Update();
             _hand_spine.UpdatePosition(gameTime);
+            _bonus_time?.UpdatePosition(gameTime);
             for (int i = 0; i < mono_particle_effects.Count; i++)
             {
                 if (mono_particle_effects[i].Update(seconds))
