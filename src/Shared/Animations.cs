@@ -50,12 +50,10 @@ namespace Penguin_Rescue.Code_Files.Effects
     /// </summary>
     internal class SuperNova_Particle_Effect
     {
-        public Vector2 position;
         public float time;
 
         public SuperNova_Particle_Effect(string name, Vector2 position)
         {
-            this.position = position;
         }
 
         public void ContinuousUpdate(GameTime gameTime)
@@ -74,12 +72,10 @@ namespace Penguin_Rescue
     internal class SpineAnimation
     {
         Texture2D image;
-        Vector2 position;
         float time;
 
         public SpineAnimation(Vector2 position, string name, int animation, int skin, bool loop)
         {
-            this.position = position;
             image = GameScreen.screenManager.Content.Load<Texture2D>("spine\\" + name);
         }
 
