@@ -12,11 +12,6 @@ namespace Toy_Blast.Tests
             return GamePlay.Instance._list_of_target.Single(t => t.name == name).Level_display_count;
         }
 
-        static void Settle()
-        {
-            Until(() => GamePlay.Instance.canGoFurther);
-        }
-
         [Fact]
         public void Every_level_draws_every_kind_of_piece()
         {

@@ -82,11 +82,6 @@ namespace Toy_Blast.Tests
             Assert.Equal(0, MainPage.Instance.adventure_starList_[0]);
         }
 
-        static void Settle()
-        {
-            Until(() => GamePlay.Instance.canGoFurther);
-        }
-
         [Fact]
         public void Moves_left_turn_into_rockets_that_fire_before_the_win()
         {

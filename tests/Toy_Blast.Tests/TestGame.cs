@@ -70,6 +70,12 @@ namespace Toy_Blast.Tests
             Assert.True(condition());
         }
 
+        /// <summary>Runs frames until the board is still.</summary>
+        public static void Settle()
+        {
+            Until(() => GamePlay.Instance.canGoFurther);
+        }
+
         /// <summary>A finger's tap, fed as the touch screen stand-in feeds one.</summary>
         public static void Tap(float x, float y)
         {
