@@ -1260,7 +1260,8 @@ namespace Shared
         void Load_BackGround(string path)
         {
             // The background is read from the Android assets folder rather than the content
-            // pipeline.
+            // pipeline; the texture of the last visit is released first.
+            _backGround?.Dispose();
             using (Stream stream = Activity1._instance.Assets.Open(path))
             {
                 _backGround = Texture2D.FromStream(screenManager.GraphicsDevice, stream);

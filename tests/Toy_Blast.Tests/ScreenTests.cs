@@ -16,6 +16,10 @@ namespace Toy_Blast.Tests
             Assert.Same(MainPage.Instance, game.current_screen);
             Tap(240, 540);
             Assert.Same(LevelPage.Instance, game.current_screen);
+            Microsoft.Xna.Framework.Graphics.Texture2D background = Get<Microsoft.Xna.Framework.Graphics.Texture2D>(LevelPage.Instance, "_backGround");
+            Run(() => game.onBackKey());
+            Tap(240, 540);
+            Assert.True(background.IsDisposed);
         }
 
         [Fact]
