@@ -1,4 +1,5 @@
 using System.IO;
+using Microsoft.Xna.Framework.Graphics;
 using Shared;
 using Toy_Blast.Code_Files;
 using Xunit;
@@ -16,7 +17,7 @@ namespace Toy_Blast.Tests
             Assert.Same(MainPage.Instance, game.current_screen);
             Tap(240, 540);
             Assert.Same(LevelPage.Instance, game.current_screen);
-            Microsoft.Xna.Framework.Graphics.Texture2D background = Get<Microsoft.Xna.Framework.Graphics.Texture2D>(LevelPage.Instance, "_backGround");
+            Texture2D background = Get<Texture2D>(LevelPage.Instance, "_backGround");
             Run(() => game.onBackKey());
             Tap(240, 540);
             Assert.True(background.IsDisposed);
