@@ -249,9 +249,9 @@ namespace Shared
             // The three reward cards start stacked at screen centre and slide out one after
             // another, each taking half a second, to x 90, 240 and 390.
             Timeline.createSequence().beginSequence()
-                .push(Tween.to(_chest_reward[0], 2, 0.5f).target(90, 150).ease(TweenEquations.easeNone))
-                .push(Tween.to(_chest_reward[1], 2, 0.5f).target(240, 150).ease(TweenEquations.easeNone))
-                .push(Tween.to(_chest_reward[2], 2, 0.5f).target(390, 150).ease(TweenEquations.easeNone)).end().start(screenManager.tweenManager);
+                .push(Tween.to(_chest_reward[0], TweenObjectAccessor.XY, 0.5f).target(90, 150).ease(TweenEquations.easeNone))
+                .push(Tween.to(_chest_reward[1], TweenObjectAccessor.XY, 0.5f).target(240, 150).ease(TweenEquations.easeNone))
+                .push(Tween.to(_chest_reward[2], TweenObjectAccessor.XY, 0.5f).target(390, 150).ease(TweenEquations.easeNone)).end().start(screenManager.tweenManager);
 
 
 
@@ -326,9 +326,9 @@ namespace Shared
             _chest_reward[1].Location = Vector2(Device_Width / 2, Device_Height / 2);
             _chest_reward[2].Location = Vector2(Device_Width / 2, Device_Height / 2);
             Timeline.createSequence().beginSequence()
-                .push(Tween.to(_chest_reward[0], 2, 0.5f).target(90, 250).ease(TweenEquations.easeNone))
-                .push(Tween.to(_chest_reward[1], 2, 0.5f).target(240, 250).ease(TweenEquations.easeNone))
-                .push(Tween.to(_chest_reward[2], 2, 0.5f).target(390, 250).ease(TweenEquations.easeNone)).end().start(screenManager.tweenManager);
+                .push(Tween.to(_chest_reward[0], TweenObjectAccessor.XY, 0.5f).target(90, 250).ease(TweenEquations.easeNone))
+                .push(Tween.to(_chest_reward[1], TweenObjectAccessor.XY, 0.5f).target(240, 250).ease(TweenEquations.easeNone))
+                .push(Tween.to(_chest_reward[2], TweenObjectAccessor.XY, 0.5f).target(390, 250).ease(TweenEquations.easeNone)).end().start(screenManager.tweenManager);
            
             int rand = MainPage.ran.Next(new Range<int>(0, list_of_power.Count));
             text_reward[0] = "Coin";
@@ -661,31 +661,31 @@ namespace Shared
             switch (starCount)
             {
                 case 3:
-                        Timeline.createSequence().beginSequence().push(Tween.to(_stars[0], 3, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
-                         .push(Tween.to(_stars[1], 3, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
-                         .push(Tween.to(_stars[2], 3, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
-                         .beginParallel().push(Tween.to(_stars[0], 3, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
-                         .push(Tween.to(_stars[0], 1, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
-                         .beginParallel().push(Tween.to(_stars[1], 3, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
-                         .push(Tween.to(_stars[1], 1, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
-                         .beginParallel().push(Tween.to(_stars[2], 3, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
-                         .push(Tween.to(_stars[2], 1, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end().end().Delay(1f).start(screenManager.tweenManager).setCallback(star_complete);
+                        Timeline.createSequence().beginSequence().push(Tween.to(_stars[0], TweenTexture2DAccessor.SCALE, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
+                         .push(Tween.to(_stars[1], TweenTexture2DAccessor.SCALE, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
+                         .push(Tween.to(_stars[2], TweenTexture2DAccessor.SCALE, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
+                         .beginParallel().push(Tween.to(_stars[0], TweenTexture2DAccessor.SCALE, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
+                         .push(Tween.to(_stars[0], TweenTexture2DAccessor.POSITION, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
+                         .beginParallel().push(Tween.to(_stars[1], TweenTexture2DAccessor.SCALE, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
+                         .push(Tween.to(_stars[1], TweenTexture2DAccessor.POSITION, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
+                         .beginParallel().push(Tween.to(_stars[2], TweenTexture2DAccessor.SCALE, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
+                         .push(Tween.to(_stars[2], TweenTexture2DAccessor.POSITION, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end().end().Delay(1f).start(screenManager.tweenManager).setCallback(star_complete);
                         break;
                   
                 
                 case 2:
-                        Timeline.createSequence().beginSequence().push(Tween.to(_stars[0], 3, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
-                       .push(Tween.to(_stars[1], 3, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
-                       .beginParallel().push(Tween.to(_stars[0], 3, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
-                       .push(Tween.to(_stars[0], 1, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
-                        .beginParallel().push(Tween.to(_stars[1], 3, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
-                        .push(Tween.to(_stars[1], 1, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
+                        Timeline.createSequence().beginSequence().push(Tween.to(_stars[0], TweenTexture2DAccessor.SCALE, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
+                       .push(Tween.to(_stars[1], TweenTexture2DAccessor.SCALE, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
+                       .beginParallel().push(Tween.to(_stars[0], TweenTexture2DAccessor.SCALE, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
+                       .push(Tween.to(_stars[0], TweenTexture2DAccessor.POSITION, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
+                        .beginParallel().push(Tween.to(_stars[1], TweenTexture2DAccessor.SCALE, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeInBack))
+                        .push(Tween.to(_stars[1], TweenTexture2DAccessor.POSITION, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end()
                         .end().Delay(1f).start(screenManager.tweenManager).setCallback(star_complete);
                         break;
                 case 1:
-                        Timeline.createSequence().beginSequence().push(Tween.to(_stars[0], 3, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
-                      .beginParallel().push(Tween.to(_stars[0], 3, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeNone))
-                      .push(Tween.to(_stars[0], 1, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end().end().Delay(1f).start(screenManager.tweenManager).setCallback(star_complete);
+                        Timeline.createSequence().beginSequence().push(Tween.to(_stars[0], TweenTexture2DAccessor.SCALE, 0.25f).target(0.75f, 0.75f).ease(TweenEquations.easeOutBack))
+                      .beginParallel().push(Tween.to(_stars[0], TweenTexture2DAccessor.SCALE, 0.5f).target(0.25f, 0.25f).ease(TweenEquations.easeNone))
+                      .push(Tween.to(_stars[0], TweenTexture2DAccessor.POSITION, 0.5f).target(375, 195).ease(TweenEquations.easeInBack)).end().end().Delay(1f).start(screenManager.tweenManager).setCallback(star_complete);
                         break;
             }
         }
@@ -1303,7 +1303,7 @@ namespace Shared
             isPlayScreen = true;
             screenManager.tweenManager.killTarget(_tweenObject);
             _tweenObject.Location = Vector2(0f, -500f);
-            Timeline.createSequence().beginSequence().push(Tween.to(_tweenObject, 1, 0.5f).target(0f).ease(TweenEquations.easeNone)).end().start(screenManager.tweenManager);
+            Timeline.createSequence().beginSequence().push(Tween.to(_tweenObject, TweenObjectAccessor.Y, 0.5f).target(0f).ease(TweenEquations.easeNone)).end().start(screenManager.tweenManager);
         }
 
         /// <summary>

@@ -162,9 +162,9 @@ namespace Toy_Blast
             goal_alert_complete.is_finished = false;
             _tweenObject.Location = Vector2(-300f, 0f);
             Timeline.createSequence().beginSequence()
-                .push(Tween.to(_tweenObject, 2, 0.5f).target(150f, 0.7f).ease(TweenEquations.easeOutBack))
-                .push(Tween.to(_tweenObject, 2, 1.2f).target(150f, 0.7f).ease(TweenEquations.easeNone))
-                .push(Tween.to(_tweenObject, 2, 0.5f).target(1100f, 0f).ease(TweenEquations.easeInBack)).end().start(screenManager.tweenManager).setCallback(goal_alert_complete);
+                .push(Tween.to(_tweenObject, TweenObjectAccessor.XY, 0.5f).target(150f, 0.7f).ease(TweenEquations.easeOutBack))
+                .push(Tween.to(_tweenObject, TweenObjectAccessor.XY, 1.2f).target(150f, 0.7f).ease(TweenEquations.easeNone))
+                .push(Tween.to(_tweenObject, TweenObjectAccessor.XY, 0.5f).target(1100f, 0f).ease(TweenEquations.easeInBack)).end().start(screenManager.tweenManager).setCallback(goal_alert_complete);
         }
 
         List<Point> Cells(Func<int, int, bool> test)
@@ -631,9 +631,9 @@ namespace Toy_Blast
             _shuffle_tween.Location = Vector2(0f, 0f);
             _no_more_match.setPosition(Vector2(240f, -100f));
             Timeline.createSequence().beginSequence()
-                .push(Tween.to(_no_more_match, 1, 0.4f).target(240f, 400f).ease(TweenEquations.easeOutBack))
-                .push(Tween.to(_shuffle_tween, 1, 0.8f).target(1f).ease(TweenEquations.easeNone))
-                .push(Tween.to(_no_more_match, 1, 0.4f).target(240f, 900f).ease(TweenEquations.easeInBack)).end().start(screenManager.tweenManager).setCallback(shuffle_complete);
+                .push(Tween.to(_no_more_match, TweenTexture2DAccessor.POSITION, 0.4f).target(240f, 400f).ease(TweenEquations.easeOutBack))
+                .push(Tween.to(_shuffle_tween, TweenObjectAccessor.Y, 0.8f).target(1f).ease(TweenEquations.easeNone))
+                .push(Tween.to(_no_more_match, TweenTexture2DAccessor.POSITION, 0.4f).target(240f, 900f).ease(TweenEquations.easeInBack)).end().start(screenManager.tweenManager).setCallback(shuffle_complete);
         }
 
         /// <summary>

@@ -230,7 +230,7 @@ namespace Penguin_Rescue
                 TweenObject coin = new TweenObject();
                 coin.Location = from;
                 _coins.Add(coin);
-                Timeline.createSequence().beginSequence().push(Tween.to(coin, 2, 0.6f).target(counter.X, counter.Y).ease(TweenEquations.easeInBack)).end().Delay(0.15f * i).start(tweenManager);
+                Timeline.createSequence().beginSequence().push(Tween.to(coin, TweenObjectAccessor.XY, 0.6f).target(counter.X, counter.Y).ease(TweenEquations.easeInBack)).end().Delay(0.15f * i).start(tweenManager);
             }
         }
 
