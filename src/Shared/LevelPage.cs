@@ -67,7 +67,7 @@ namespace Shared
         public static int collected_star;
         bool isChestRewardShow;
         string[] text_reward = new string[3];
-        int[] _source_string = new int[3];
+        int[] _source_number = new int[3];
         int[] _reward_count = new int[3];
         private List<MonoParticleEffect> box_effect = new List<MonoParticleEffect>();
         
@@ -267,9 +267,9 @@ namespace Shared
 
             // Index 8 selects the sprite "power8" for the coin slot; slots 1 and 2 map the drawn
             // power names through AssignPowerSource.
-            _source_string[0] = 8;
-            _source_string[1] = AssignPowerSource(text_reward[1]);
-            _source_string[2] = AssignPowerSource(text_reward[2]);
+            _source_number[0] = 8;
+            _source_number[1] = AssignPowerSource(text_reward[1]);
+            _source_number[2] = AssignPowerSource(text_reward[2]);
 
             // Coin reward is a multiple of five; assuming Range is upper-exclusive as the index
             // draws require, the multiplier is 1 to 3, giving 5, 10 or 15 coins.
@@ -337,9 +337,9 @@ namespace Shared
             rand = MainPage.ran.Next(new Range<int>(0, list_of_power.Count));
             text_reward[2] = list_of_power[rand];
 
-            _source_string[0] = 8;
-            _source_string[1] = AssignPowerSource(text_reward[1]);
-            _source_string[2] = AssignPowerSource(text_reward[2]);
+            _source_number[0] = 8;
+            _source_number[1] = AssignPowerSource(text_reward[1]);
+            _source_number[2] = AssignPowerSource(text_reward[2]);
 
             _reward_count[0] = 5 * MainPage.ran.Next(new Range<int>(1, 4));
             _reward_count[1] = 1;
@@ -393,10 +393,10 @@ namespace Shared
                         0f, Vector2(gameFont.MeasureString(text_reward[i]).X / 2, gameFont.MeasureString(text_reward[i]).Y / 2), 0.45f, SpriteEffects.None, 0f);
 
 
-                    // The sprite key is "power" plus the index stored in _source_string, so every
+                    // The sprite key is "power" plus the index stored in _source_number, so every
                     // index used there needs a matching entry in GamePlay._sprites.
-                    spriteBatch.Draw(_textures[13], _chest_reward[i].Location + Vector2(0, 15), GamePlay._sprites["power" + _source_string[i]]._source, Color.White,
-                     GamePlay._sprites["power" + _source_string[i]].angle, GamePlay._sprites["power" + _source_string[i]].center, 0.75f, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(_textures[13], _chest_reward[i].Location + Vector2(0, 15), GamePlay._sprites["power" + _source_number[i]]._source, Color.White,
+                     GamePlay._sprites["power" + _source_number[i]].angle, GamePlay._sprites["power" + _source_number[i]].center, 0.75f, SpriteEffects.None, 0f);
                     str = "" + _reward_count[i];
                     DrawNumberWithPlus(str, "reward_", _chest_reward[i].Location + Vector2(30 - str.Length * 9, 50), 0.45f, 18);
                 }
@@ -790,7 +790,7 @@ namespace Shared
                 DrawNumber(str, "level_", Vector2(start_draw_x + k * 75 , 348) + Vector2(38 - (str.Length - 1) * 8, 15) + _popup_location, 0.375f, 17);
             }
             string[] str_power_name = { "Rotor", "Bomb", "Collect_Color_Blast" };
-            float[] y_gap = { 0.55f, 0.385f, 0.25f };
+            float[] power_scale = { 0.55f, 0.385f, 0.25f };
             for (int i = 0; i < 3; i++)
             {
                 if (is_active_power[i])
@@ -800,7 +800,7 @@ namespace Shared
 
                     // draw_x is the popup's horizontal tween offset added to the icon scale; it is
                     // 0 as the popup only tweens vertically.
-                    spriteBatch.Draw(_textures[13], Vector2(158 + i * 95 - 15, 447 + 20) + _popup_location, GamePlay._sprites[str_power_name[i]]._source, Color.White, GamePlay._sprites[str_power_name[i]].angle, GamePlay._sprites[str_power_name[i]].center, y_gap[i] + draw_x, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(_textures[13], Vector2(158 + i * 95 - 15, 447 + 20) + _popup_location, GamePlay._sprites[str_power_name[i]]._source, Color.White, GamePlay._sprites[str_power_name[i]].angle, GamePlay._sprites[str_power_name[i]].center, power_scale[i] + draw_x, SpriteEffects.None, 0f);
 
                     if (selected_power[i] == true)
                     {
@@ -835,16 +835,14 @@ namespace Shared
                 ScreenManager.isNewVersionAvailable = false;
                 NewVersionPopUp();
             }
-            // Despite the name this holds elapsed seconds, which is what the particle update
-            // receives.
-            float totalMilliseconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float elapsedSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
             test_effect.ContinuousUpdate(gameTime);
 
             // Finished effects are removed in place; i is stepped back so the element that shifts
             // into the freed slot is not skipped.
             for (int i = 0; i < box_effect.Count; i++)
             {
-                if (box_effect[i].Update(totalMilliseconds) == true)
+                if (box_effect[i].Update(elapsedSeconds) == true)
                 {
                     box_effect.RemoveAt(i);
                     i--;
@@ -991,9 +989,9 @@ namespace Shared
                                 {
                                     // The hit box follows the pulsing play button scale so taps
                                     // match what is drawn.
-                                    int _play_button_position_x = (int)(MainPage.Instance.button.Width * _scale_button);
-                                    int _play_button_position_y = (int)(MainPage.Instance.button.Height * _scale_button);
-                                    if (screenManager.checkPoints(Rectangle((Device_Width - _play_button_position_x) / 2, play_button_y - _play_button_position_y / 2, _play_button_position_x, _play_button_position_y)))
+                                    int _play_button_width = (int)(MainPage.Instance.button.Width * _scale_button);
+                                    int _play_button_height = (int)(MainPage.Instance.button.Height * _scale_button);
+                                    if (screenManager.checkPoints(Rectangle((Device_Width - _play_button_width) / 2, play_button_y - _play_button_height / 2, _play_button_width, _play_button_height)))
                                     {
                                         AudioManager.PlaySound("click");
                                         // Selected boosters are used up and saved as the level

@@ -251,7 +251,7 @@ namespace Toy_Blast
             spriteBatch.Draw(SpriteArray[4], new Vector2(Device_Width / 2, 700f+bottom_powers_down_shift),null, Color.White, 0f, new Vector2(SpriteArray[4].Width / 2, SpriteArray[4].Height / 2), 0.7f, SpriteEffects.None, 0f);
             // One scale per power-up icon, indexed the same as is_power_active and
             // MainPage._power_count. All three must hold at least 5 entries.
-            float [] Sprinkle_Power_scale = {0.38f, 0.35f, 0.34f, 0.30f, 0.35f};
+            float [] power_scale = {0.38f, 0.35f, 0.34f, 0.30f, 0.35f};
             x_shift = -40f;
             y_shift = -3f + bottom_powers_down_shift;
             // Slots are 77 apart, and x_shift moves the row 40 left. E.g. slot 0 is at x = 48 and
@@ -261,7 +261,7 @@ namespace Toy_Blast
                 if (is_power_active[i])
                 {
                     spriteBatch.Draw(_assets[30], new Vector2(88+77*i + x_shift, 705f + y_shift), null, Color.White, 0f, new Vector2(_assets[30].Width / 2, _assets[30].Height / 2), 0.6f, SpriteEffects.None, 0f);
-                    spriteBatch.Draw(_assets[14 + i], new Vector2(88 + 77 * i + x_shift, 705f + y_shift), null, Color.White, 0f, new Vector2(_assets[14 + i].Width / 2, _assets[14 + i].Height / 2), Sprinkle_Power_scale[i], SpriteEffects.None, 0f);
+                    spriteBatch.Draw(_assets[14 + i], new Vector2(88 + 77 * i + x_shift, 705f + y_shift), null, Color.White, 0f, new Vector2(_assets[14 + i].Width / 2, _assets[14 + i].Height / 2), power_scale[i], SpriteEffects.None, 0f);
                     // A count of zero shows the _assets[7] badge in place of a number.
                     if(MainPage._power_count[i] == 0)
                     {
