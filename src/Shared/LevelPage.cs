@@ -180,7 +180,7 @@ namespace Shared
             // above.
             ReInitializeNew();
             isTap = false;
-            TotalStars = TotalStars = 0;
+            TotalStars = 0;
             clicked_reward = -1;
             int temp_starChestCount = 0;
 
@@ -447,7 +447,6 @@ namespace Shared
         public void Load_Files_Per_Mode()
         {
             GamePlay._sprites.Clear();
-            PList storeImagesDic = new PList();
             PList framesDictionary = new PList();
 
             string[] allFiles = { "_images.xml", "animation.xml", "numbers.xml", "num.xml" };
@@ -477,7 +476,6 @@ namespace Shared
 
         void LoadNewPlist()
         {
-            PList storeImagesDic = new PList();
             PList framesDictionary = new PList();
 
             string[] allFiles = { "480X320_3.xml" };
@@ -784,9 +782,7 @@ namespace Shared
             {
                 GamePlay.Instance._list_of_target[k].Draw(spriteBatch, Vector2(start_draw_x + k * 75, 325) + _popup_location, 1.1f);
 
-                // Because + binds tighter than ??, the ?? applies to the finished string, which is
-                // never null, so the fallback is never used.
-                str = "" + GamePlay.Instance._list_of_target[k]._level_display_count ?? "";
+                str = "" + GamePlay.Instance._list_of_target[k]._level_display_count;
                 DrawNumber(str, "level_", Vector2(start_draw_x + k * 75 , 348) + Vector2(38 - (str.Length - 1) * 8, 15) + _popup_location, 0.375f, 17);
             }
             string[] str_power_name = { "Rotor", "Bomb", "Collect_Color_Blast" };
@@ -885,7 +881,7 @@ namespace Shared
                             collected_star %= 20;
                             isStarChestOpen = true;
                             DBHelper.DatabaseHelperClass dbHelper = new DBHelper.DatabaseHelperClass();
-                            dbHelper.UpdatePowerInfo(0, 5, (1)+"");
+                            dbHelper.UpdatePowerInfo(0, 5, "1");
                         }
                         _stars[i].setPosition(Vector2(-300, -300));
                     }
@@ -970,12 +966,12 @@ namespace Shared
                                         if (clicked_reward == 0)
                                         {
                                             isStarChestOpen = false;
-                                            db.UpdatePowerInfo(0, 5, (0)+"");
+                                            db.UpdatePowerInfo(0, 5, "0");
                                         }
                                         else if (clicked_reward == 1)
                                         {
                                             isToonChestOpen = false;
-                                            db.UpdatePowerInfo(1, 5, (0)+"");
+                                            db.UpdatePowerInfo(1, 5, "0");
                                         }
                                         // Coins are already added to TotalCoins in
                                         // AddPowersToArray; this call only starts the coin fly

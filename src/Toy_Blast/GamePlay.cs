@@ -30,7 +30,7 @@ namespace Toy_Blast
         {
             // Passes the cell centre; leftGap/upperGap are the board's top-left corner and
             // imageWidth/imageHeight one cell's size.
-            _hand_spine.Draw(spriteBatch, (float)(leftGap + _col * imageWidth + imageWidth / 2), (float)(upperGap + _row * imageHeight + imageHeight / 2));
+            _hand_spine.Draw(spriteBatch, leftGap + _col * imageWidth + imageWidth / 2, upperGap + _row * imageHeight + imageHeight / 2);
         }
         private void Draw_Help_element(string help_element)
         {
@@ -283,7 +283,7 @@ namespace Toy_Blast
             if (screenManager.Is_Any_Vidoe_Ad_Available() && _free_power_string != "")
             {
                 spriteBatch.Draw(_assets[30], new Vector2(473f + x_shift, 705f + y_shift), null, Color.White, 0f, new Vector2(_assets[30].Width / 2, _assets[30].Height / 2), 0.6f, SpriteEffects.None, 0f);
-                spriteBatch.Draw(_assets[13], new Vector2(473f + x_shift, 705f + y_shift), new Rectangle?(_sprites[_free_power_string]._source), Color.White, 0f, _sprites[_free_power_string].center, free_power_scale, SpriteEffects.None, 0f);
+                spriteBatch.Draw(_assets[13], new Vector2(473f + x_shift, 705f + y_shift), _sprites[_free_power_string]._source, Color.White, 0f, _sprites[_free_power_string].center, free_power_scale, SpriteEffects.None, 0f);
                 spriteBatch.Draw(SpriteArray[18], new Vector2(473f + x_shift - 25f, 678f + y_shift), null, Color.White, 0f, new Vector2(SpriteArray[18].Width / 2, SpriteArray[18].Height / 2), 0.3f, SpriteEffects.None, 0f);
                 // Drawn one pixel down-left at 70% black first, so the white text on top appears
                 // to have a shadow.
@@ -579,7 +579,7 @@ namespace Toy_Blast
             {
                 spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                              new Vector2(leftGap + j * imageWidth + imageWidth / 2, upperGap + i * imageHeight + imageHeight / 2+2),
-                             new Rectangle?(_sprites[_image_mapping_data[_matrix[i, j]].image_name]._source),
+                             _sprites[_image_mapping_data[_matrix[i, j]].image_name]._source,
                              Color.White,
                              _sprites[_image_mapping_data[_matrix[i, j]].image_name].angle,
                              _sprites[_image_mapping_data[_matrix[i, j]].image_name].center,
@@ -596,7 +596,7 @@ namespace Toy_Blast
                     texture_index = 13;
                     spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                  new Vector2(leftGap + j * imageWidth + imageWidth / 2, upperGap + i * imageHeight + imageHeight / 2),
-                                 new Rectangle?(_sprites[key_name]._source),
+                                 _sprites[key_name]._source,
                                  Color.White, 
                                  _sprites[key_name].angle,
                                  _sprites[key_name].center, 
@@ -647,7 +647,7 @@ namespace Toy_Blast
                         texture_index = _image_mapping_data[_matrix[i, j]].texture_index;
                         spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                       new Vector2(leftGap + j * imageWidth + imageWidth / 2, upperGap + i * imageHeight + imageHeight / 2),
-                                      new Rectangle?(_sprites[key_name]._source),
+                                      _sprites[key_name]._source,
                                       ColorUpdate(255, 255, 255, 255),
                                       _sprites[key_name].angle,
                                       _sprites[key_name].center,
@@ -663,7 +663,7 @@ namespace Toy_Blast
                             texture_index = _image_mapping_data[_crystal_animation[i, j]].texture_index;
                             spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                           new Vector2(leftGap + j * imageWidth + imageWidth / 2, upperGap + i * imageHeight + imageHeight / 2),
-                                          new Rectangle?(_sprites[key_name]._source),
+                                          _sprites[key_name]._source,
                                           Color.White * _tweenObject.Location.X,
                                           _sprites[key_name].angle,
                                           _sprites[key_name].center,
@@ -693,7 +693,7 @@ namespace Toy_Blast
 
                             spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                           new Vector2(leftGap + j * imageWidth + imageWidth / 2, upperGap + i * imageHeight + imageHeight / 2),
-                                          new Rectangle?(_sprites[key_name]._source),
+                                          _sprites[key_name]._source,
                                           Color.White, 
                                           _sprites[key_name].angle,
                                           _sprites[key_name].center,
@@ -706,7 +706,7 @@ namespace Toy_Blast
 
                             spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                           new Vector2(leftGap + j * imageWidth + imageWidth / 2, upperGap + i * imageHeight + imageHeight / 2),
-                                          new Rectangle?(_sprites[_image_mapping_data[_matrix[i, j]].image_name]._source),
+                                          _sprites[_image_mapping_data[_matrix[i, j]].image_name]._source,
                                           Color.White,
                                           _sprites[_image_mapping_data[_matrix[i, j]].image_name].angle,
                                           _sprites[_image_mapping_data[_matrix[i, j]].image_name].center, 
@@ -734,7 +734,7 @@ namespace Toy_Blast
                 texture_index =13;
                 spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                              _position,
-                             new Rectangle?(_sprites[key_name]._source),
+                             _sprites[key_name]._source,
                              Color.White, 
                              _sprites[key_name].angle,
                              _sprites[key_name].center,
@@ -760,7 +760,7 @@ namespace Toy_Blast
 
                     spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                   _position,
-                                  new Rectangle?(_sprites[key_name]._source),
+                                  _sprites[key_name]._source,
                                   ColorUpdate(255, 255, 255, 255),
                                   _sprites[key_name].angle ,
                                   _sprites[key_name].center,
@@ -772,7 +772,7 @@ namespace Toy_Blast
                 {
                     spriteBatch.Draw(LevelPage.Instance._textures[texture_index],
                                   _position,
-                                  new Rectangle?(_sprites[key_name]._source),
+                                  _sprites[key_name]._source,
                                   Color.White,
                                   _sprites[key_name].angle ,
                                   _sprites[key_name].center,

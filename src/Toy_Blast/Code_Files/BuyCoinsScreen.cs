@@ -1,5 +1,6 @@
 using DBHelper;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using Shared;
 
@@ -71,13 +72,13 @@ namespace Toy_Blast.Code_Files
             spriteBatch.Draw(screenManager.blank, Rectangle(0, 0, Device_Width, Device_Height), Color.Black * 0.7f);
             spriteBatch.Draw(LevelPage.Instance._textures[4], Rectangle(70, 180, 340, 500), Color.White);
             spriteBatch.Draw(LevelPage.Instance._textures[22], Rectangle(360, 200, 50, 50), Color.White);
-            spriteBatch.DrawString(gameFont, "Coins", Vector2(100, 220), Color.White, 0f, Vector2(0, 0), 0.7f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0f);
+            spriteBatch.DrawString(gameFont, "Coins", Vector2(100, 220), Color.White, 0f, Vector2(0, 0), 0.7f, SpriteEffects.None, 0f);
             for (int i = 0; i < _coin_packs.Length; i++)
             {
                 spriteBatch.Draw(MainPage.Instance.button, Rectangle(120, 300 + i * 100, 240, 80), Color.White);
-                spriteBatch.DrawString(gameFont, _coin_packs[i] + " coins", Vector2(150, 318 + i * 100), Color.White, 0f, Vector2(0, 0), 0.7f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0f);
+                spriteBatch.DrawString(gameFont, _coin_packs[i] + " coins", Vector2(150, 318 + i * 100), Color.White, 0f, Vector2(0, 0), 0.7f, SpriteEffects.None, 0f);
             }
-            spriteBatch.DrawString(gameFont, message, Vector2(90, 610), Color.Red, 0f, Vector2(0, 0), 0.45f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0f);
+            spriteBatch.DrawString(gameFont, message, Vector2(90, 610), Color.Red, 0f, Vector2(0, 0), 0.45f, SpriteEffects.None, 0f);
         }
     }
 }
